@@ -9,7 +9,7 @@ using JALMELOR.Ad;
 using System;
 using System.Text;
 
-public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IPreloadEventHandler
+public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloadEventHandler1626
 {
 	#region PUBLIC_MEMBER_VARIABLES
 
@@ -125,6 +125,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IPreload
 
                             handler.trackable = trackable;
                             found.RegisterTrackableEventHandler(handler);
+                            found.gameObject.AddComponent<TrackableEventHandler>();
                         }
                     }
                 }
