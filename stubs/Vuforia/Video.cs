@@ -1,6 +1,7 @@
 // Stand-in for the AR SDK samples' video player, not the player: no video is decoded. The state
-// follows the file at m_path: NOT_READY until a frame finds it there, then READY; Play makes it
-// PLAYING, Pause PAUSED, and a video that has played for Length seconds of game time has REACHED_END.
+// follows the file at m_path: NOT_READY until it has been there for LoadTime seconds of game time
+// (the player opening it), then READY; Play makes it PLAYING, Pause PAUSED, and a video that has
+// played for Length seconds has REACHED_END.
 using System.IO;
 using UnityEngine;
 
@@ -8,10 +9,12 @@ public class VideoPlayerHelper
 {
     public enum MediaState { REACHED_END, PAUSED, STOPPED, PLAYING, READY, NOT_READY }
 
-    public const float Length = 5f;
+    public const float LoadTime = 2f;
+    public const float Length = 10f;
     readonly VideoPlaybackBehaviour owner;
     MediaState state = MediaState.NOT_READY;
     float position;
+    float loading;
 
     internal VideoPlayerHelper(VideoPlaybackBehaviour owner) { this.owner = owner; }
 
@@ -42,7 +45,7 @@ public class VideoPlayerHelper
 
     internal void Advance(float seconds)
     {
-        if (state == MediaState.NOT_READY && File.Exists(owner.m_path)) state = MediaState.READY;
+        if (state == MediaState.NOT_READY && File.Exists(owner.m_path) && (loading += seconds) >= LoadTime) state = MediaState.READY;
         if (state == MediaState.PLAYING) position += seconds;
     }
 }
