@@ -467,7 +467,7 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 				netWorkError ("Network error");
 				Debug.Log ("server ini not found");
 				// for offline mode, request pageDetail.ini
-				WWW wwwPageDetailList = new WWW(wwwPageDetail.text);
+				WWW wwwPageDetailList = new WWW("file://" + JalmelorUtils.path_allPagesFile);
 				yield return wwwPageDetailList;
 				List<PageDetail> pageDetailList = JalmelorUtils.DecodePageDetailList(wwwPageDetailList.text);
 				for (int i=0; i<pageDetailList.Count; i++) {
@@ -505,8 +505,8 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 				isErrorBtn=true;
 				netWorkError ("Network error");
 				Debug.Log ("server ini not found");
-				WWW wwwIniError = new WWW("file://" + JalmelorUtils.path_base + "/ad_" + packageName + "/" + packageName + ".ini");
-				yield return wwwIniError;
+				wwwPageModelIniUrl = new WWW("file://" + JalmelorUtils.path_base + "/ad_" + packageName + "/" + packageName + ".ini");
+				yield return wwwPageModelIniUrl;
 			} else {
 				if (wwwPageModelIniUrl.bytes.Length == 0){
 					 wwwPageModelIniUrl = new WWW("file://" + JalmelorUtils.path_base + "/ad_" + packageName + "/" + packageName + ".ini");
@@ -679,15 +679,15 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 				go.transform.position = new Vector3 (m.position [0], m.position [1], m.position [2]);
 				
 				if (m.audioPlay) {
-					if (!IsInsideFolder (Application.temporaryCachePath + "/ad_" + packageName, scene.playActions [areaN].parameters [scene.playActions [areaN].parameters.Count - 1])) {
+					if (!IsInsideFolder (JalmelorUtils.path_base + "/ad_" + packageName, scene.playActions [areaN].parameters [scene.playActions [areaN].parameters.Count - 1])) {
 						HideLoading ();
 						isErrorBtn = true;
 						netWorkError ("Loading Object Error");
 						Debug.Log ("audio file outside package folder");
 						yield break;
 					}
-					WWW wwwAudio = new WWW ("file://" + Application.temporaryCachePath + "/ad_" + packageName + "/" + scene.playActions [areaN].parameters [scene.playActions [areaN].parameters.Count - 1]);
-					Debug.Log ("file://" + Application.temporaryCachePath + "/ad_" + packageName + "/" + scene.playActions [areaN].parameters [scene.playActions [areaN].parameters.Count - 1]);
+					WWW wwwAudio = new WWW ("file://" + JalmelorUtils.path_base + "/ad_" + packageName + "/" + scene.playActions [areaN].parameters [scene.playActions [areaN].parameters.Count - 1]);
+					Debug.Log ("file://" + JalmelorUtils.path_base + "/ad_" + packageName + "/" + scene.playActions [areaN].parameters [scene.playActions [areaN].parameters.Count - 1]);
 					yield return wwwAudio;
 					if (wwwAudio.error != null) {
 						HideLoading ();

@@ -101,13 +101,13 @@ public class SendAndroidMsg : MonoBehaviour {
 
     public static void Get_App_Key(string appKey) {
         if (Application.platform == RuntimePlatform.Android) {
-            sendAndroidMessage("Get_App_Key", string.Empty);
+            sendAndroidMessage("Get_App_Key", appKey);
         }
     }
 
     public static void Get_Type(int typeNum) {
         if (Application.platform == RuntimePlatform.Android) {
-            sendAndroidMessage("Get_Type", string.Empty);
+            sendAndroidMessage("Get_Type", string.Empty + typeNum);
         }
     }
 

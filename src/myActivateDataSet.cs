@@ -98,7 +98,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
                     foreach (var foundTrackable in data.GetTrackables())
                     {
                         var trackable = foundTrackable;
-                        if (JalmelorUtils.CheckIsPageConflict(trackable.Name + "", JalmelorUtils.mPageDetailList))
+                        if (JalmelorUtils.CheckIsPageConflict(trackable.Name + "", JalmelorUtils.GetPagedetailList()))
                         {
                             Debug.Log("ccc remove trackable  ,id:" + trackable.Name);
                             stateManagerImpl.DestroyTrackableBehavioursForTrackable(trackable, true);

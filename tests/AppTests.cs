@@ -6,6 +6,22 @@ using Xunit;
 public class AppTests : PlayerTest
 {
     [Fact]
+    public void TheAppsQueriesAnswerWithTheKeyTheObjectTypeAndTheLists()
+    {
+        Start();
+        Run("MainCamera getARObjectType");
+        Heard("Get_Type 0");
+
+        Show("1001");
+        Run("MainCamera getAppKey", "MainCamera getARObjectType", "MainCamera setARObjects", "MainCamera setCampaigns", "MainCamera setTargets");
+        Heard("Get_App_Key key");
+        Heard("Get_Type 6");
+        Assert.Contains("robot page", Player.Messages.Last(m => m.StartsWith("Set_Object_List_JSON ")));
+        Assert.StartsWith("Set_Campaign_List_Json [{\"ID\":\"11\"", Player.Messages.Last(m => m.StartsWith("Set_Campaign_List_Json ")));
+        Assert.StartsWith("Set_Target_List_JSON [{\"ID\":\"1001\"", Player.Messages.Last());
+    }
+
+    [Fact]
     public void TheAppsCommandsReachTheTorchTheWebviewTheHintAndTheScene()
     {
         Show("1001");

@@ -77,6 +77,7 @@ public class TargetTests : PlayerTest
     {
         Show("1002");
         Assert.Equal(VideoPlayerHelper.MediaState.PLAYING, Video("movie").GetStatus());
+        Assert.DoesNotContain("Error_message Loading Object Error", Player.Messages);
         Run("wait 3");
         Host.Touch(1, 0);
         Host.Frame(Player.FrameTime);
@@ -84,6 +85,7 @@ public class TargetTests : PlayerTest
         Assert.True(Video("movie").GetCurrentPosition() < 0.5f);
 
         AudioSource song = Model("song").GetComponent<AudioSource>();
+        Assert.Equal("song", song.clip.name);
         Assert.True(song.isPlaying);
         Run("touch 4 0");
         Assert.False(song.isPlaying);
