@@ -21,7 +21,8 @@ public static class Program
             {
                 if (line.Trim() == "" || line.Trim().StartsWith("#")) continue;
                 Console.WriteLine("> " + line.Trim());
-                player.Run(line);
+                try { player.Run(line); }
+                catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("not a command: " + line.Trim()); }
             }
         }
         return 0;

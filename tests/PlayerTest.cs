@@ -47,7 +47,7 @@ public abstract class PlayerTest : IDisposable
     // A copy of the sample campaign with one text replaced in the files named.
     protected static string Edited(string from, string to, params string[] files)
     {
-        string copy = Path.Combine(Path.GetTempPath(), "arplayer-content-" + Guid.NewGuid().ToString("N"));
+        string copy = DataPath("content");
         foreach (string file in Directory.GetFiles(Sample, "*", SearchOption.AllDirectories))
         {
             string target = Path.Combine(copy, Path.GetRelativePath(Sample, file));
@@ -68,5 +68,9 @@ public abstract class PlayerTest : IDisposable
 
     protected bool Requested(string path) { lock (Server.Requests) return Server.Requests.Any(r => r.Split(' ')[1] == path); }
 
-    public void Dispose() { Server?.Dispose(); }
+    public void Dispose()
+    {
+        Server?.Dispose();
+        Directory.Delete(Data, true);
+    }
 }
