@@ -47,7 +47,8 @@ public sealed class Player
         GameObject mainCamera = new GameObject("MainCamera");
         mainCamera.transform.position = new Vector3(0, 0, -10);
         mainCamera.AddComponent<Camera>();
-        mainCamera.AddComponent<AudioSource>();
+        // The scene's music: a blank placeholder clip.
+        mainCamera.AddComponent<AudioSource>().clip = new AudioClip { name = "music" };
         foreach (Type t in new[] { typeof(QCARBehaviour), typeof(DefaultInitializationErrorHandler), typeof(myActivateDataSet),
                                    typeof(PreloadLoadingBehaviour), typeof(AdLoaderBehaviour), typeof(VideoPlaybackController) })
         {

@@ -59,7 +59,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public void Play() { isPlaying = clip != null; }
         public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
     }
