@@ -96,9 +96,9 @@ public class ImageTracker : Tracker
 
     public bool DestroyAllDataSets(bool destroyTrackables)
     {
-        foreach (Trackable t in dataSets.SelectMany(d => d.GetTrackables()))
+        if (destroyTrackables)
         {
-            if (destroyTrackables) TrackerManager.Instance.stateManager.DestroyTrackableBehavioursForTrackable(t, true);
+            foreach (Trackable t in dataSets.SelectMany(d => d.GetTrackables())) TrackerManager.Instance.stateManager.DestroyTrackableBehavioursForTrackable(t, true);
         }
         dataSets.Clear();
         activeDataSets.Clear();
@@ -161,7 +161,8 @@ public class StateManagerImpl : StateManager
 
     public void ClearTrackableBehaviours()
     {
-        foreach (TrackableBehaviour b in behaviours.ToList()) DestroyTrackableBehavioursForTrackable(b.Trackable, true);
+        behaviours.ForEach(b => UnityEngine.Object.Destroy(b.gameObject));
+        behaviours.Clear();
     }
 }
 
