@@ -68,7 +68,8 @@ public sealed class Player
 
     /// <summary>
     /// One typed line: "object method [argument]" (the app's UnitySendMessage), "see target",
-    /// "lose target", "touch x y", "click label", "wait seconds" or "scene".
+    /// "lose target", "touch x y", "click label", "wait seconds", "scene" or "coupon type" (a script of
+    /// the app's scene asking for a coupon).
     /// </summary>
     public void Run(string line)
     {
@@ -94,6 +95,11 @@ public sealed class Player
                 break;
             case "scene":
                 foreach (GameObject g in Host.Objects) output(Describe(g));
+                break;
+            case "coupon":
+                if (!Enum.IsDefined(typeof(ConnectServer.Type), rest)) throw new FormatException();
+                AdLoaderBehaviour loader = GameObject.Find("MainCamera").GetComponent<AdLoaderBehaviour>();
+                loader.StartCoroutine(ConnectServer.requestPost(Enum.Parse<ConnectServer.Type>(rest), loader.mTrackable));
                 break;
             default:
                 GameObject target = GameObject.Find(words[0]);

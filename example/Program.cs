@@ -3,7 +3,8 @@ using System.IO;
 
 /// <summary>
 /// The start: the content server stand-in with the sample campaign, the player as the Android app
-/// embeds it, and one typed line a command from standard input (see Player.Run).
+/// embeds it, and one typed line a command from standard input (see Player.Run); "offline" stops the
+/// content server, as when the device loses its network.
 /// Usage: Example [data folder]; without one, a fresh folder is made.
 /// </summary>
 public static class Program
@@ -21,6 +22,7 @@ public static class Program
             {
                 if (line.Trim() == "" || line.Trim().StartsWith("#")) continue;
                 Console.WriteLine("> " + line.Trim());
+                if (line.Trim() == "offline") { server.Dispose(); continue; }
                 try { player.Run(line); }
                 catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("not a command: " + line.Trim()); }
             }

@@ -66,14 +66,12 @@ public class AppTests : PlayerTest
     public void TheCouponRequestPostsToTheCouponServiceAndLogsItsAnswer()
     {
         Start();
-        MonoBehaviour behaviour = GameObject.Find("SelbeNixInit").GetComponent<SelbeNixInit>();
-        behaviour.StartCoroutine(ConnectServer.requestPost(ConnectServer.Type.WhenModelLoaded, null));
-        Run("wait 1");
+        Run("coupon WhenClickBtn");
         Assert.Equal(new[] { "POST /service/Mobile.svc/Member/Coupon MemberId=10000001&ItemId=452&IP=10.0.1.14" }, Server.Requests);
-        Assert.Contains("request error: 404 Not Found", Player.Logs);
+        Assert.Contains("request success", Player.Logs);
+        Assert.Contains("returned dataMemberId=10000001&ItemId=452&IP=10.0.1.14", Player.Logs);
 
-        behaviour.StartCoroutine(ConnectServer.requestPost(ConnectServer.Type.WhenTrackerFound, null));
-        Run("wait 1");
+        Run("coupon WhenTrackerFound");
         Assert.Single(Server.Requests);
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the app's content server, and for the statistics and coupon services that the host
 // points at it: it serves the files of a folder over HTTP on 127.0.0.1, the query string ignored.
 // A folder's own answer is its index.json; a folder named *.pkg is answered as a zip of its files;
-// "{server}" in a .json file stands for this server's address. Anything else is 404.
+// "{server}" in a .json file stands for this server's address. A POST to any other path (the coupon
+// and statistics services) is answered with the body it posted; anything else is 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +63,7 @@ public sealed class ContentServer : IDisposable
             if (File.Exists(file)) answer = File.ReadAllBytes(file);
             if (answer != null && file.EndsWith(".json")) answer = System.Text.Encoding.UTF8.GetBytes(System.Text.Encoding.UTF8.GetString(answer).Replace("{server}", Url));
         }
+        if (answer == null && context.Request.HttpMethod == "POST") answer = System.Text.Encoding.UTF8.GetBytes(body);
         context.Response.StatusCode = answer == null ? 404 : 200;
         answer = answer ?? System.Text.Encoding.UTF8.GetBytes("<title>404 Not Found</title>");
         context.Response.OutputStream.Write(answer, 0, answer.Length);
