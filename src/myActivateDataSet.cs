@@ -93,7 +93,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
                 var tracker = (trackerManager.GetTracker(Tracker.Type.IMAGE_TRACKER) as ImageTracker);
 
                 var stateManagerImpl = (StateManagerImpl)trackerManager.GetStateManager();
-                foreach (var data in tracker.GetActiveDataSets())
+                foreach (var data in tracker.GetActiveDataSets().Where(d => d == dataSet))
                 {
                     foreach (var foundTrackable in data.GetTrackables())
                     {

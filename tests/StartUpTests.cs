@@ -49,25 +49,26 @@ public class StartUpTests : PlayerTest
     [Fact]
     public void SetAppKeyDownloadsTheCampaignsDatasetsAndRegistersTheirTargets()
     {
-        Start();
+        // A page id is its package's name before ".pkg", whatever letters it holds.
+        Start(Edited("1002", "g1002", "api/Product/func/withDetails/index.json", "ar/datasets/11.xml"));
         Run("SelbeNixInit CameraInit false", "MainCamera setAppKey key&&11");
 
         string cache = DataPath("TargetAssets/QCAR/");
         Assert.True(File.Exists(cache + "11.xml") && File.Exists(cache + "11.dat"));
         Assert.False(File.Exists(cache + "12.xml"));
-        Assert.Equal(new[] { "1001", "1002" }, JalmelorUtils.DecodePageDetailList(File.ReadAllText(cache + "allPages.json")).Select(p => p.ID));
+        Assert.Equal(new[] { "1001", "g1002" }, JalmelorUtils.DecodePageDetailList(File.ReadAllText(cache + "allPages.json")).Select(p => p.ID));
         Assert.Equal("11", JalmelorUtils.DecodeGetCampaignList(File.ReadAllText(cache + "initXML.json")).Single().ID);
         Assert.Contains(Player.Messages, m => m.StartsWith("Event_download_dataset 0.5~"));
         Assert.Contains(Player.Messages, m => m.StartsWith("Set_Campaign_List_Json [{\"ID\":\"11\""));
         // 9999 has no page: it is removed from the tracker.
-        Assert.Equal(new[] { "1001", "1002" }, Targets());
-        Run("see 1002");
-        Heard("Event_trackable_found 1002");
+        Assert.Equal(new[] { "1001", "g1002" }, Targets());
 
-        // No campaign: all of them.
+        // No campaign: all of them, each target with one handler though its dataset loaded first.
         Start();
         Run("SelbeNixInit CameraInit false", "MainCamera setAppKey key");
-        Assert.Equal(new[] { "1001", "1002", "2001" }, Targets());
+        Assert.Equal(new[] { "1001", "2001", "g1002" }, Targets());
+        Run("see 1001");
+        Assert.Single(Player.Messages, "Event_trackable_found 1001");
     }
 
     [Fact]

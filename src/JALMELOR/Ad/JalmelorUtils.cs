@@ -34,7 +34,7 @@ namespace JALMELOR.Ad {
             Debug.Log("cnp.productdetails.:" + result_obj.productdetails.Count);
             foreach (PageDetail pd in result_obj.productdetails) {
                 Debug.Log("productdetails :" + pd.PkgName + " === " + pd.PkgPath);
-                pd.ID = pd.PkgName.Split('.', 'p', 'k', 'g')[0];
+                pd.ID = pd.PkgName.Split(new string[] { ".pkg" }, StringSplitOptions.None)[0];
                 pd.ParentID = pd.PkgPath.Split('/')[4];
             }
             return result_obj;
