@@ -102,7 +102,7 @@ public class TrackableEventHandler : MonoBehaviour, ITrackableEventHandler
             {
                 VideoPlayerHelper.MediaState state = vpb.VideoPlayer.GetStatus();
 
-                // A paused, ready or stopped video resumes from its current position. NOT_READY
+                // A paused, ready or stopped video resumes from its current position. REACHED_END
                 // starts from 0. Any other state is left as it is.
                 if (state == VideoPlayerHelper.MediaState.PAUSED ||
                     state == VideoPlayerHelper.MediaState.READY ||
@@ -113,7 +113,7 @@ public class TrackableEventHandler : MonoBehaviour, ITrackableEventHandler
                     PauseOtherVideos(vpb);
                     vpb.VideoPlayer.Play(false, vpb.VideoPlayer.GetCurrentPosition());
                 }
-                else if (state == VideoPlayerHelper.MediaState.NOT_READY)
+                else if (state == VideoPlayerHelper.MediaState.REACHED_END)
                 {
                     PauseOtherVideos(vpb);
                     vpb.VideoPlayer.Play(false, 0.0f);

@@ -122,6 +122,11 @@ public class TargetTests : PlayerTest
         Assert.Equal(VideoPlayerHelper.MediaState.PAUSED, Video("movie").GetStatus());
         Run("see 1002");
         Assert.Equal(VideoPlayerHelper.MediaState.PLAYING, Video("movie").GetStatus());
+
+        // A video played to its end starts again from 0 when its target is seen again.
+        Run("wait 11", "lose 1002", "see 1002");
+        Assert.Equal(VideoPlayerHelper.MediaState.PLAYING, Video("movie").GetStatus());
+        Assert.True(Video("movie").GetCurrentPosition() < 0.5f);
     }
 
     [Fact]
