@@ -730,6 +730,8 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
 				xmlAnddat = false;
 			}
 			 
+			if (www.error != null)
+				continue;
 			FileInfo datasetFile = new FileInfo(path);
 			if (isExistsDelete == true)
 			{
@@ -754,7 +756,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
 
 		downloadListCount--;
 
-        if(myDatasets[0].error == null || myDatasets[1].error == null)
+        if(myDatasets[0].error == null && myDatasets[1].error == null)
         {
             Debug.Log("now active dataset: " + campaignDetail.ID);
 
@@ -776,6 +778,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
     /// 
     /// When isExistsDelete is True, existing files are replaced.
     /// When isExistsDelete is False, existing files are kept.
+    /// A file that fails to download is not written.
     /// </summary>
     /// <param name="campaignDetail"></param>
     /// <param name="isExistsDelete"></param>
@@ -828,6 +831,8 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
                 xmlAnddat = false;
             }
 
+            if (www.error != null)
+                continue;
             FileInfo datasetFile = new FileInfo(path);
             if (isExistsDelete == true)
             {
@@ -854,7 +859,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
 
         downloadListCount--;
 
-        if (myDatasets[0].error == null || myDatasets[1].error == null)
+        if (myDatasets[0].error == null && myDatasets[1].error == null)
         {
             Debug.Log("now active dataset: " + campaignDetail.ID);
 

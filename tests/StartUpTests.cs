@@ -89,6 +89,12 @@ public class StartUpTests : PlayerTest
         Assert.False(Requested("/ar/datasets/11.xml"));
         Assert.Equal(new[] { "1001", "1002", "2001" }, Targets());
 
+        // A changed campaign whose .dat fails to download is not loaded, and its cached .dat is kept.
+        File.WriteAllText(index, File.ReadAllText(index).Replace("2026-12-01 10:00", "2026-12-02 10:00").Replace("12.dat", "missing.dat"));
+        Run("MainCamera LoadDataSet 11&&12");
+        Assert.Equal(new[] { "1001", "1002" }, Targets());
+        Assert.Equal(File.ReadAllBytes(Path.Combine(content, "ar/datasets/12.dat")), File.ReadAllBytes(DataPath("TargetAssets/QCAR/12.dat")));
+
         // A campaign that has no dataset in the cache is skipped; the others load.
         File.WriteAllText(index, File.ReadAllText(index).Replace("\"ID\": \"12\"", "\"ID\": \"1/2\""));
         Run("MainCamera LoadDataSet 11&&1/2");
