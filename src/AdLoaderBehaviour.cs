@@ -726,7 +726,7 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 	public IEnumerator TakeAction (Action action, bool onClick)
 	{
 		if (scene == null || action == null) {
-			yield return null;
+			yield break;
 		}
 		
 		Debug.Log ("the current action is " + action.name ?? "nothing");

@@ -41,6 +41,15 @@ public class TargetTests : PlayerTest
     }
 
     [Fact]
+    public void APackageWithoutALoadActionShowsItsModelsWithoutAnError()
+    {
+        Show("1001", Edited("\"loadAction\"", "\"noLoadAction\"", Ini1001, Params1001));
+
+        Assert.True(Shown("robot"));
+        Assert.DoesNotContain(Player.Logs, l => l.StartsWith("error:"));
+    }
+
+    [Fact]
     public void TouchesRunTheTouchedModelsClickActions()
     {
         Show("1001");
