@@ -196,7 +196,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
             List<CampaignDetail> newCampaignList = new List<CampaignDetail>();
             List<PageDetail> newPageList = new List<PageDetail>();
 
-            if (!string.IsNullOrEmpty(JalmelorUtils.campaignID))
+            if (cnp != null && !string.IsNullOrEmpty(JalmelorUtils.campaignID))
             {
                 foreach (CampaignDetail newCampaign in cnp.products)
                 {
@@ -213,7 +213,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
                     }
                 }
             }
-            else
+            else if (cnp != null)
             {
                 Debug.Log("Credutils.campaignid: " + JalmelorUtils.campaignID);
 

@@ -69,6 +69,13 @@ public class StartUpTests : PlayerTest
         Assert.Equal(new[] { "1001", "2001", "g1002" }, Targets());
         Run("see 1001");
         Assert.Single(Player.Messages, "Event_trackable_found 1001");
+
+        // An index that reads as null: no campaign and no page.
+        File.WriteAllText(DataPath("content/api/Product/func/withDetails/index.json"), "null");
+        Start();
+        Run("SelbeNixInit CameraInit false", "MainCamera setAppKey key");
+        Heard("Set_Campaign_List_Json []");
+        Assert.Empty(Targets());
     }
 
     [Fact]

@@ -31,6 +31,9 @@ namespace JALMELOR.Ad {
 
         public static CampaignAndPages DecodeAllIndex(string result) {
             CampaignAndPages result_obj = JsonFx.Json.JsonReader.Deserialize<CampaignAndPages>(result);
+            if (result_obj == null) {
+                return null;
+            }
             Debug.Log("cnp.productdetails.:" + result_obj.productdetails.Count);
             foreach (PageDetail pd in result_obj.productdetails) {
                 Debug.Log("productdetails :" + pd.PkgName + " === " + pd.PkgPath);
