@@ -362,7 +362,7 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 		bool isPrepare3DModel = false;
 		foreach (GameObject m in models) {
 
-			foreach (Model application in scene.models) {
+			foreach (Model application in scene.models.Where (a => a.name == m.name.Substring (2))) {
 
 				if (application.isButton || application.videoPlay) {
 					animationsManager.PlayAnimationTo2D (AugmentationObject, mTrackable);
@@ -411,7 +411,7 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 
 		foreach (GameObject m in models) {
 
-			foreach (Model application in scene.models) {
+			foreach (Model application in scene.models.Where (a => a.name == m.name.Substring (2))) {
 
 				if (application.isButton || application.videoPlay) {
 					animationsManager.PlayAnimationTo3D (AugmentationObject);

@@ -120,6 +120,8 @@ public class TargetTests : PlayerTest
         Heard("Event_trackable_lost False,1002");
         Assert.Contains(Player.Messages, m => m.StartsWith("Set_Target_List_JSON [{\"ID\":\"1001\""));
         Assert.Equal(-5, GameObject.Find("m_Augmentation").transform.position.z);
+        // Each model by its own kind: the video stays shown, the 3D model is hidden.
+        Assert.True(Shown("movie"));
         Assert.False(Shown("song"));
 
         Run("wait 1", "see 1002", "wait 2");
