@@ -571,6 +571,8 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 						dir.Create ();
 					}
 					
+					mDownloader.RegisterDownloadEventHandler(this);
+					yield return StartCoroutine (mDownloader.downloadObject (pageModelIniUrl));
 					iniPath = JalmelorUtils.path_base + "/ad_" + packageName + "/" + packageName + ".ini";
 					
 					iniFile = new FileInfo(iniPath);
@@ -578,9 +580,6 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 						iniFile.Delete();
 					}
 					using (FileStream fs = iniFile.Create()) {
-						mDownloader.RegisterDownloadEventHandler(this);
-						yield return StartCoroutine (mDownloader.downloadObject (pageModelIniUrl));
-						
 						fs.Write(myObject.bytes, 0, myObject.bytes.Length);
 					}
 
@@ -635,6 +634,7 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 					isErrorBtn=true;
 					netWorkError ("Network error");
 					Debug.Log (www1.error);
+					yield break;
 				}
 				//instantiate the gameobject w/. the ARAssetBundle and save them to the
 				//list
@@ -672,7 +672,7 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 						Debug.Log (wwwTex.error);
 					}
 					go.renderer.material.mainTexture = wwwTex.texture;  
-					go.renderer.material.mainTextureScale.Set(-1,-1);
+					go.renderer.material.mainTextureScale = new Vector2(-1,-1);
 				}
 
 				go.transform.localScale = new Vector3 (m.scale [0], m.scale [1], m.scale [2]);
@@ -717,6 +717,7 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 					Event_remove_scene();
 					SendMessageBehaviour.ViewAction_show_view_targetHint(true);
 					SendMessageBehaviour.Event_loading_3dmodel(false);
+					yield break;
 				}
 			}
 		}
@@ -1114,7 +1115,7 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 					Destroy(gallerViewObject.renderer.material.mainTexture);
 				}
 				gallerViewObject.renderer.material.mainTexture = www.texture;
-				gallerViewObject.renderer.material.mainTextureScale.Set(-1,-1);
+				gallerViewObject.renderer.material.mainTextureScale = new Vector2(-1,-1);
 				
 				if (texNum < GalleryView.clickActions [0].parameters.Count - 1 && texNum > 1) {
 					renderersSingp.enabled = true;
@@ -1180,8 +1181,8 @@ public class AdLoaderBehaviour : MonoBehaviour, IDownloadEventHandler
 				
 			}
 		} else if (action.name == "customAct") {    // service
-			if (action.parameters.Count < 1) {
-				yield return null;
+			if (action.parameters.Count < 2) {
+				yield break;
 			}
 			
 			string contentString = action.parameters[1];

@@ -11,6 +11,7 @@ public class ZipHelper
     /// A null or empty extensions value extracts every entry. Otherwise extensions is searched as
     /// one string for the lower-cased extension with its dot, e.g. ".mp4". Folders inside the
     /// archive are dropped, so same-named entries overwrite each other.
+    /// With extensions given, an entry without an extension is skipped.
     /// </summary>
     public static List<string> ExtractFilesFromZip(string zipFilename, string folder, string extensions)
     {
@@ -24,7 +25,7 @@ public class ZipHelper
                 String filename = Path.GetFileName(entry.Name);
 
                 if (string.IsNullOrEmpty(extensions)
-                    || extensions.Contains(Path.GetExtension(filename).ToLower()))
+                    || (Path.GetExtension(filename) != "" && extensions.Contains(Path.GetExtension(filename).ToLower())))
                 {
                     // Directory entries have an empty file name and are skipped.
                     if (!String.IsNullOrEmpty(filename))

@@ -1164,6 +1164,8 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
                 dir.Create();
             }
 
+            WWW www = new WWW(pageModelIniUrl);
+            yield return www;
             string iniPath = JalmelorUtils.path_base + "/ad_" + pageDetail.ID + "/" + pageDetail.ID + ".ini";
             FileInfo iniFile = new FileInfo(iniPath);
             if (iniFile.Exists)
@@ -1172,8 +1174,6 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloa
             }
             using (FileStream fs = iniFile.Create())
             {
-                WWW www = new WWW(pageModelIniUrl);
-                yield return www;
                 Debug.Log("pageDetail.id: " + www.text);
 
                 fs.Write(www.bytes, 0, www.bytes.Length); 
