@@ -62,6 +62,8 @@ public class StartUpTests : PlayerTest
         Assert.Contains(Player.Messages, m => m.StartsWith("Set_Campaign_List_Json [{\"ID\":\"11\""));
         // 9999 has no page: it is removed from the tracker.
         Assert.Equal(new[] { "1001", "g1002" }, Targets());
+        Run("see 1001");
+        Heard("Event_trackable_found 1001");
 
         // No campaign: all of them, each target with one handler though its dataset loaded first.
         Start();
