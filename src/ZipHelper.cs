@@ -25,7 +25,7 @@ public class ZipHelper
                 String filename = Path.GetFileName(entry.Name);
 
                 if (string.IsNullOrEmpty(extensions)
-                    || (Path.GetExtension(filename) != "" && extensions.Contains(Path.GetExtension(filename).ToLower())))
+                    || (Path.HasExtension(filename) && extensions.Contains(Path.GetExtension(filename).ToLower())))
                 {
                     // Directory entries have an empty file name and are skipped.
                     if (!String.IsNullOrEmpty(filename))
