@@ -33,7 +33,7 @@ public class DownloadManage {
                     if (b) {
                         handler.downloading(www.progress);
                     }else {
-                        ((IDownloadEventHandler1626)handler).preloadDataset(www.progress, b);
+                        ((IPreloadEventHandler)handler).preloadDataset(www.progress, b);
                     }
                     yield return new WaitForSeconds(0.3f);
                 }
@@ -78,7 +78,7 @@ public class DownloadManage {
                         if (b) {
                             handler.downloading(www.progress);
                         } else {
-                            ((IDownloadEventHandler1626)handler).preloadDataset(www.progress, b);
+                            ((IPreloadEventHandler)handler).preloadDataset(www.progress, b);
                         }
                         yield return new WaitForSeconds(0.3f);
                     }

@@ -9,7 +9,7 @@ using JALMELOR.Ad;
 using System;
 using System.Text;
 
-public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IDownloadEventHandler1626
+public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IPreloadEventHandler
 {
 	#region PUBLIC_MEMBER_VARIABLES
 

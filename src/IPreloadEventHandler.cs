@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Adds dataset preload progress to the download callbacks.
 /// </summary>
-public interface IDownloadEventHandler1626 : IDownloadEventHandler
+public interface IPreloadEventHandler : IDownloadEventHandler
 {
     void preloadDataset(float progress, bool b);
 
