@@ -19,7 +19,7 @@ public class DownloadManage {
         return downloadObject(url, true);
     }
 
-    public IEnumerator downloadObject(string url, bool b) {
+    public IEnumerator downloadObject(string url, bool isDownload) {
         //獲取所有已登記的_downloadEventHandler
         foreach(IDownloadEventHandler handler in mDownloadEventHandlers) {
             List<WWW> wwws = new List<WWW>();
@@ -30,10 +30,10 @@ public class DownloadManage {
 
                 //檢查已下載的百分比
                 while (!www.isDone) {
-                    if (b) {
+                    if (isDownload) {
                         handler.downloading(www.progress);
                     }else {
-                        ((IPreloadEventHandler)handler).preloadDataset(www.progress, b);
+                        ((IPreloadEventHandler)handler).preloadDataset(www.progress, isDownload);
                     }
                     yield return new WaitForSeconds(0.3f);
                 }
@@ -63,7 +63,7 @@ public class DownloadManage {
         return downloadObjects(urls, true);
     }
 
-    public IEnumerator downloadObjects(List<string> urls, bool b) {
+    public IEnumerator downloadObjects(List<string> urls, bool isDownload) {
         //獲取所有已登記的_downloadEventHandler
         foreach (IDownloadEventHandler handler in mDownloadEventHandlers) {
             handler.downloadStart();
@@ -75,10 +75,10 @@ public class DownloadManage {
 
                     //檢查已下載的百分比
                     while (!www.isDone) {
-                        if (b) {
+                        if (isDownload) {
                             handler.downloading(www.progress);
                         } else {
-                            ((IPreloadEventHandler)handler).preloadDataset(www.progress, b);
+                            ((IPreloadEventHandler)handler).preloadDataset(www.progress, isDownload);
                         }
                         yield return new WaitForSeconds(0.3f);
                     }

@@ -5,6 +5,6 @@ using UnityEngine;
 /// </summary>
 public interface IPreloadEventHandler : IDownloadEventHandler
 {
-    void preloadDataset(float progress, bool b);
+    void preloadDataset(float progress, bool isDownload);
 
 }

@@ -898,7 +898,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IPreload
 
 	}
 
-	public void preloadDataset(float progress, bool done)
+	public void preloadDataset(float progress, bool isDownload)
 	{
 		totalProgress += progress / totalNewDataset;
 		SendMessageBehaviour.Event_preload_progress(totalProgress, "");
