@@ -139,8 +139,7 @@ public class TrackableEventHandler : MonoBehaviour, ITrackableEventHandler
     /// </summary>
     private void PauseOtherVideos(VideoPlaybackBehaviour currentVideo)
     {
-        VideoPlaybackBehaviour[] vpbObjects;
-        vpbObjects = (VideoPlaybackBehaviour[])VideoPlaybackBehaviour.FindObjectsOfType(typeof(VideoPlaybackBehaviour));
+        VideoPlaybackBehaviour[] vpbObjects = (VideoPlaybackBehaviour[])VideoPlaybackBehaviour.FindObjectsOfType(typeof(VideoPlaybackBehaviour));
         foreach (VideoPlaybackBehaviour vpb in vpbObjects)
         {
             

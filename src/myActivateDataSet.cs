@@ -709,9 +709,7 @@ public class myActivateDataSet : MonoBehaviour , IDownloadEventHandler, IPreload
             mDownloader = new DownloadManage();
         }
         mDownloader.RegisterDownloadEventHandler(this);
-        IEnumerator it;
-		it = mDownloader.downloadObjects(urls);
-        yield return StartCoroutine(it);
+        yield return StartCoroutine(mDownloader.downloadObjects(urls));
 
 
 		bool xmlAnddat = false;
