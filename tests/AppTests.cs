@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 10 to 12 and 14: the app's queries and commands, the touch autofocus and the coupon request.
+// The app's queries and commands, the touch autofocus and the coupon request.
 public class AppTests : PlayerTest
 {
     [Fact]

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// Job 13: with the server gone, the cached campaigns still load and track, and a seen target shows
+// With the server gone, the cached campaigns still load and track, and a seen target shows
 // its cached package.
 public class OfflineTests : PlayerTest
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 5: start-up, the key, the campaigns' datasets and the preload.
+// Start-up, the key, the campaigns' datasets and the preload.
 public class StartUpTests : PlayerTest
 {
     static string[] Targets()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6 to 9 and 15: a seen target's package, touches on its models, its loss, the music buttons
+// A seen target's package, touches on its models, its loss, the music buttons
 // and the package's own components.
 public class TargetTests : PlayerTest
 {
